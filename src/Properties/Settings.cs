@@ -1,0 +1,9 @@
+namespace makaleAiBot.Properties
+{
+    /// <summary>
+    /// Empty class with no state or behaviour of its own.
+    /// </summary>
+    internal class Settings
+    {
+    }
+}
