@@ -134,9 +134,6 @@ namespace makaleAiBot
 
         private async void SaveFinalContentToExcel(string baslik, string icerik)
         {
-            // EPPlus will not open or create a package until a license context is set.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-
             // Removes every '=' except in "width=" and "src=", which are parked as "width:" and
             // "src:", then restored. For example, <img src="a.png" width="80" alt="b"> becomes
             // <img src="a.png" width="80" alt"b">.
