@@ -145,6 +145,7 @@ public partial class Form1 : Form
         sablonlariYukle();
         ayarlariYukle();
         sayfaGoster(baslikUret);
+        altMenuGoster(null);
     }
 
     // Kaydedilen kontroller; yüklemede bu sırayla geri yazılır (aile, modellerden önce).
@@ -244,12 +245,10 @@ public partial class Form1 : Form
 
     private void altMenuGoster(Panel altMenu)
     {
-        bool acik = altMenu.Visible;
         foreach (Panel p in new[] { panelMediaSubMenu, gorselSubMenu, panelPlaylistSubMenu })
         {
-            p.Visible = false;
+            p.Visible = p == altMenu && !p.Visible;
         }
-        altMenu.Visible = !acik;
     }
 
     private void btnMedia_Click(object sender, EventArgs e) => altMenuGoster(panelMediaSubMenu);

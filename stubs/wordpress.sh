@@ -62,9 +62,9 @@ PHP
 
 answers() { [ "$(curl -s -o /dev/null -m 5 -w '%{http_code}' "$URL/wp-includes/version.php")" != 000 ]; }
 if ! answers; then
-  PHP_CLI_SERVER_WORKERS=4 nohup php -S "127.0.0.1:$PORT" -t /usr/share/wordpress "$ROUTER" \
+  PHP_CLI_SERVER_WORKERS=4 setsid nohup php -S "127.0.0.1:$PORT" -t /usr/share/wordpress "$ROUTER" \
     </dev/null >"/tmp/wordpress-php-$PORT.log" 2>&1 &
-  echo "php -S started on port $PORT, pid $!, log /tmp/wordpress-php-$PORT.log"
+  echo "php -S started on port $PORT, process group $! (stop: kill -- -$!), log /tmp/wordpress-php-$PORT.log"
 fi
 for i in $(seq 30); do answers && break; sleep 1; done
 answers || { echo "php -S does not answer on $PORT"; exit 1; }
@@ -87,7 +87,8 @@ require '/usr/share/wordpress/wp-load.php';
 $url = 'http://127.0.0.1:' . $argv[1];
 update_option('siteurl', $url);
 update_option('home', $url);
-update_option('permalink_structure', '/%postname%/');
+global $wp_rewrite;  // set_permalink_structure, not update_option: the rules must use it
+$wp_rewrite->set_permalink_structure('/%postname%/');
 flush_rewrite_rules();
 foreach (array('Teknoloji', 'Sağlık') as $c)
     if (!term_exists($c, 'category')) wp_insert_term($c, 'category');
