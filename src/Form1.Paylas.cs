@@ -9,6 +9,7 @@ public partial class Form1
 
     private void button16_Click_2(object sender, EventArgs e)
     {
+        sayfaGoster(uretilenMakaleler);
     }
 
     private void button6_Click_1(object sender, EventArgs e)

@@ -39,7 +39,7 @@ def num_before(word, text, default):
 
 def titles(prompt, keyword):
     m = re.search(r"\d+", prompt)
-    n = max(1, int(m.group())) if m else 5
+    n = min(max(1, int(m.group())), 1000) if m else 5
     out = []
     for i in range(n):
         t = PATTERNS[i % len(PATTERNS)].format(k=keyword, i=i + 3)

@@ -1,12 +1,10 @@
 #!/bin/bash
 # Not a stand-in: starts Debian's real WordPress (packages wordpress, php-cli, php-mysql,
 # mariadb-server) with MariaDB and PHP's built-in server on this machine, for runs and tests
-# of makaleAiBot. Safe to run again (installs, users and categories are made only once).
-# Usage: bash stubs/wordpress.sh [PORT]        (default 8080, run as root)
+# of makaleAiBot. Safe to run again. Usage (as root): bash stubs/wordpress.sh [PORT=8080]
 # Last stdout line: "http://127.0.0.1:PORT admin APPPASSWORD" (a new application password
-# per run, for Basic auth on /wp-json/wp/v2/...). Everything else goes to stderr.
-# php -S sends paths that are not files to index.php, so /wp-json/wp/v2/... works as is;
-# the router below only serves uploads, which Debian keeps in /var/lib/wordpress/wp-content.
+# each run, for Basic auth); all else goes to stderr. php -S hands non-files to index.php,
+# so /wp-json/wp/v2/... works as is; the router only serves uploads from /var/lib/wordpress.
 set -euo pipefail
 exec 3>&1 1>&2
 PORT=${1:-8080}
@@ -19,20 +17,17 @@ missing=()
 for p in wordpress php-cli php-mysql mariadb-server curl; do
   dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q 'ok installed' || missing+=("$p")
 done
-if [ ${#missing[@]} -gt 0 ]; then
-  echo "installing: ${missing[*]}"
-  apt-get update -q
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends "${missing[@]}"
-fi
+[ ${#missing[@]} -eq 0 ] || { apt-get update -q &&
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends "${missing[@]}"; }
 
 if [ ! -S "$SOCK" ]; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
   nohup mysqld_safe </dev/null >/tmp/mysqld_safe.log 2>&1 &
 fi
 for i in $(seq 60); do [ -S "$SOCK" ] && mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
-mysqladmin ping >/dev/null || { echo "MariaDB did not start (see /tmp/mysqld_safe.log)"; exit 1; }
+mysqladmin ping >/dev/null || { echo "MariaDB did not start"; exit 1; }
 mysql <<SQL
-CREATE DATABASE IF NOT EXISTS wordpress DEFAULT CHARACTER SET utf8mb4;
+CREATE DATABASE IF NOT EXISTS wordpress;
 CREATE USER IF NOT EXISTS 'wordpress'@'localhost' IDENTIFIED BY '$DBPASS';
 GRANT ALL PRIVILEGES ON wordpress.* TO 'wordpress'@'localhost';
 FLUSH PRIVILEGES;
@@ -52,42 +47,36 @@ cat >"$ROUTER" <<'PHP'
 <?php
 $p = parse_url($_SERVER['REQUEST_URI'], PHP_URL_PATH);
 $f = '/var/lib/wordpress' . $p;
-if (strpos($p, '/wp-content/uploads/') === 0 && strpos($p, '..') === false && is_file($f)) {
-    header('Content-Type: ' . mime_content_type($f));
-    readfile($f);
-    return true;
-}
-return false;
+if (strpos($p, '/wp-content/uploads/') !== 0 || strpos($p, '..') !== false || !is_file($f)) return false;
+header('Content-Type: ' . mime_content_type($f));
+readfile($f);
 PHP
 
 answers() { [ "$(curl -s -o /dev/null -m 5 -w '%{http_code}' "$URL/wp-includes/version.php")" != 000 ]; }
 if ! answers; then
   PHP_CLI_SERVER_WORKERS=4 setsid nohup php -S "127.0.0.1:$PORT" -t /usr/share/wordpress "$ROUTER" \
     </dev/null >"/tmp/wordpress-php-$PORT.log" 2>&1 &
-  echo "php -S started on port $PORT, process group $! (stop: kill -- -$!), log /tmp/wordpress-php-$PORT.log"
+  echo "php -S on $PORT: process group $! (stop: kill -- -$!), log /tmp/wordpress-php-$PORT.log"
 fi
 for i in $(seq 30); do answers && break; sleep 1; done
 answers || { echo "php -S does not answer on $PORT"; exit 1; }
 
-installed() { [ -n "$(mysql -N wordpress -e "SHOW TABLES LIKE 'wp_options'")" ] &&
-  [ -n "$(mysql -N wordpress -e "SELECT 1 FROM wp_options WHERE option_name='siteurl'")" ]; }
+installed() { [ -n "$(mysql -N wordpress -e "SELECT 1 FROM wp_options WHERE option_name='siteurl'" 2>/dev/null)" ]; }
 if ! installed; then
   curl -s -o /dev/null "$URL/wp-admin/install.php?step=2" --data-urlencode weblog_title=makaleAiBot \
     -d user_name=admin --data-urlencode admin_password=$ADMINPASS \
     --data-urlencode admin_password2=$ADMINPASS -d pw_weak=1 \
     --data-urlencode admin_email=admin@example.com -d blog_public=0
-  installed || { echo "WordPress install failed"; exit 1; }
-  echo "WordPress installed (admin / $ADMINPASS)"
+  installed
 fi
 
 cat >/tmp/wordpress-setup.php <<'PHP'
 <?php
 $_SERVER['HTTP_HOST'] = '127.0.0.1';
 require '/usr/share/wordpress/wp-load.php';
-$url = 'http://127.0.0.1:' . $argv[1];
-update_option('siteurl', $url);
-update_option('home', $url);
-global $wp_rewrite;  // set_permalink_structure, not update_option: the rules must use it
+update_option('siteurl', 'http://127.0.0.1:' . $argv[1]);
+update_option('home', 'http://127.0.0.1:' . $argv[1]);
+global $wp_rewrite;  // not update_option: the rules must be built from the new structure
 $wp_rewrite->set_permalink_structure('/%postname%/');
 flush_rewrite_rules();
 foreach (array('Teknoloji', 'Sağlık') as $c)
@@ -98,8 +87,8 @@ if (is_wp_error($r)) { fwrite(STDERR, $r->get_error_message() . "\n"); exit(1); 
 echo $r[0], "\n";
 PHP
 APPPW=$(php /tmp/wordpress-setup.php "$PORT" | tail -n 1)
-[ -n "$APPPW" ] || { echo "no application password"; exit 1; }
+[ -n "$APPPW" ]
 
 CATS=$(curl -s -m 20 "$URL/wp-json/wp/v2/categories")
-[ "${CATS:0:1}" = "[" ] || { echo "/wp-json/wp/v2/categories did not answer JSON: ${CATS:0:300}"; exit 1; }
+[ "${CATS:0:1}" = "[" ] || { echo "/wp-json/ gives no JSON"; exit 1; }
 echo "$URL admin $APPPW" >&3

@@ -7,29 +7,33 @@ public class PencereTests
     {
         Form1 form = Ui.Ac(null);
         Assert.True(form.baslikUret.Visible);
+        Assert.False(form.panelMediaSubMenu.Visible || form.gorselSubMenu.Visible || form.panelPlaylistSubMenu.Visible);
         form.btnMedia.PerformClick();
         Assert.True(form.panelMediaSubMenu.Visible);
-        form.btnPlaylist.PerformClick();
-        Assert.False(form.panelMediaSubMenu.Visible);
-        Assert.True(form.panelPlaylistSubMenu.Visible);
         form.button2.PerformClick();
         Assert.True(form.makaleUret.Visible && !form.baslikUret.Visible);
+        form.btnPlaylist.PerformClick();
+        Assert.True(form.panelPlaylistSubMenu.Visible && !form.panelMediaSubMenu.Visible);
+        form.button8.PerformClick();
+        Assert.True(form.baslikUret.Visible && !form.makaleUret.Visible);
+        form.btnGorsel.PerformClick();
+        form.button25.PerformClick();
+        Assert.True(form.ayarlar.Visible && form.gorselSubMenu.Visible);
         form.button16.PerformClick();
-        Assert.True(form.uretilenMakaleler.Visible && !form.makaleUret.Visible);
+        Assert.True(form.uretilenMakaleler.Visible && !form.ayarlar.Visible);
         form.btnEqualizer.PerformClick();
         Assert.True(form.ayarlar.Visible);
-        form.button8.PerformClick();
-        Assert.True(form.baslikUret.Visible && !form.ayarlar.Visible);
         form.btnHelp.PerformClick();
         Assert.Contains(Ui.Mesajlar, m => m.Contains("Başlık Üret"));
         form.btnExit.PerformClick();
-        Assert.True(form.IsDisposed);
+        Assert.True(Ui.Bekle(() => form.IsDisposed, 3000), "btnExit " + form.btnExit.CanSelect);
     });
 
     [Fact]
     public void MakaleVeAltBaslikEklenirBaslikOnizlemeyeGecer() => Ui.Run(() =>
     {
         Form1 form = Ui.Ac(null);
+        form.btnMedia.PerformClick();
         form.button2.PerformClick();
         form.button4.PerformClick();
         form.button3.PerformClick();
