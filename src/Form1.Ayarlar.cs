@@ -7,14 +7,6 @@ public partial class Form1
     {
     }
 
-    /// <summary>
-    /// Görsel ayarlarıyla bir görsel üretir (SVG çizilir, şeffaflık ve 2x uygulanır).
-    /// </summary>
-    private async Task<Bitmap> gorselUret(string istem)
-    {
-        throw new NotImplementedException();
-    }
-
     private void textBox1_TextChanged(object sender, EventArgs e)
     {
     }

@@ -3,6 +3,14 @@ namespace makaleAiBot;
 // Makale Üret sayfası
 public partial class Form1
 {
+    /// <summary>
+    /// Görsel ayarlarıyla bir görsel üretir (SVG çizilir, şeffaflık ve 2x uygulanır).
+    /// </summary>
+    private async Task<Bitmap> gorselUret(string istem)
+    {
+        throw new NotImplementedException();
+    }
+
     private void button23_Click_1(object sender, EventArgs e)
     {
     }
