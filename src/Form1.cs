@@ -73,6 +73,13 @@ public partial class Form1 : Form
         ["ipucu_button11"] = "Listedeki başlıklı makaleleri sırayla yazar ve kaydeder.",
         ["ipucu_button14"] = "API anahtarını denetler ve modelleri listeler.",
         // Başlık Üret
+        ["baslikIstemi"] = "{2} adet özgün makale başlığı yaz: \"{0}\" anahtar kelimesi için, {1} dilinde. Her satıra yalnızca bir başlık yaz, numara ve açıklama ekleme.",
+        ["anahtarKelimeYok"] = "Başlık üretmek için en az bir anahtar kelime girin ya da bir dosya seçin.",
+        ["baslikSayisiSifir"] = "Kelime başına başlık sayısı en az 1 olmalı.",
+        ["basliklarUretildi"] = "{0} başlık üretildi.",
+        ["uretilenBasliklar"] = "Üretilen başlıklar ({0})",
+        ["metinDosyasi"] = "Metin dosyası (*.txt)|*.txt",
+        ["basliklarDosyaAdi"] = "basliklar.txt",
         // Makale Üret
         // Paylaş
         // Ayarlar
@@ -144,6 +151,7 @@ public partial class Form1 : Form
         textBox2.Text = DateTime.Now.ToString("yyyy-MM-dd");
         sablonlariYukle();
         ayarlariYukle();
+        baslikSayfasiHazirla();
         sayfaGoster(baslikUret);
         altMenuGoster(null);
     }
