@@ -75,6 +75,14 @@ public partial class Form1 : Form
         // Başlık Üret
         // Makale Üret
         // Paylaş
+        ["siteEksik"] = "Site adresi, kullanıcı adı ve uygulama şifresini girin.",
+        ["siteAdresiHatali"] = "Site adresi http:// veya https:// ile başlamalı.",
+        ["siteSecin"] = "Önce kayıtlı sitelerden birini seçin.",
+        ["kategoriSecin"] = "Önce kategorileri getirip birini seçin.",
+        ["makaleYok"] = "Paylaşılacak makale yok. Makalelerin bulunduğu klasörü seçin.",
+        ["kategoriHatasi"] = "Kategoriler alınamadı: ",
+        ["basarili"] = "Başarılı: {0}",
+        ["hatali"] = "Hatalı: {0}",
         // Ayarlar
     };
 
