@@ -20,9 +20,9 @@ done
 [ ${#missing[@]} -eq 0 ] || { apt-get update -q &&
   DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends "${missing[@]}"; }
 
-if [ ! -S "$SOCK" ]; then
-  mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
-  nohup mysqld_safe </dev/null >/tmp/mysqld_safe.log 2>&1 &
+if ! mysqladmin ping >/dev/null 2>&1; then
+  mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld && rm -f "$SOCK"
+  setsid nohup mysqld_safe </dev/null >/tmp/mysqld_safe.log 2>&1 &
 fi
 for i in $(seq 60); do [ -S "$SOCK" ] && mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
 mysqladmin ping >/dev/null || { echo "MariaDB did not start"; exit 1; }
