@@ -169,6 +169,7 @@ namespace makaleAiBot
                 {
                     worksheet.Cells[1, 1].Value = "title";
                     worksheet.Cells[1, 2].Value = "content";
+                    lastRow = 2;
                 }
 
                 // Yeni başlık ve içeriği Excel'e yaz

@@ -42,7 +42,7 @@ public partial class Form1 : Form
     /// </summary>
     private string apiAdresi = "https://api.openai.com/{0}/{1}";
     private List<WebsiteInfo> siteler = new List<WebsiteInfo>();
-    private bool ayarlarYukleniyor;
+    private bool ayarlarYukleniyor = true;
 
     private static readonly Dictionary<string, string> dil = new Dictionary<string, string>
     {
@@ -74,6 +74,12 @@ public partial class Form1 : Form
         ["ipucu_button14"] = "API anahtarını denetler ve modelleri listeler.",
         // Başlık Üret
         // Makale Üret
+        ["kayitKlasoruYok"] = "Ayarlar sayfasında kayıt klasörünü seçin ve bu üretim için bir klasör adı yazın.",
+        ["baslikYok"] = "Makale listesinde başlığı olan ve henüz yazılmamış bir satır yok.",
+        ["makaleBitti"] = "Bitti: {0} makale yazıldı.",
+        ["durduruldu"] = "Durduruldu: {0} makale yazıldı.",
+        ["varsayilanPrompt"] = "[DIL] dilinde, aşağıdaki başlık ve alt başlıklarla özgün bir makale yaz.\nBaşlık: [BASLIK]\nAlt başlıklar: [ALTBASLIKLAR]\nHer alt başlık için [PARAGRAF] paragraf, alt başlık başına yaklaşık [KELIME] kelime yaz.",
+        ["htmlIstegi"] = "HTML biçiminde yaz: alt başlıklar <h2>, paragraflar <p> etiketiyle; <html>, <body> ve kod bloğu kullanma.",
         // Paylaş
         // Ayarlar
     };
