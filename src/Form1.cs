@@ -76,6 +76,12 @@ public partial class Form1 : Form
         // Makale Üret
         // Paylaş
         // Ayarlar
+        ["anahtarGirin"] = "Doğrulamak için bir API anahtarı girin.",
+        ["anahtarGecerli"] = "API anahtarı geçerli: {0} model listelendi.",
+        ["testGorselIstemi"] = "Güneşli bir günde yeşil tepeler arasında kırmızı çatılı küçük bir ev",
+        ["gorselAyarlariKaydedildi"] = "Görsel ayarları kaydedildi.",
+        ["sablonKaydedildi"] = "Şablon kaydedildi.",
+        ["varsayilanSablon"] = "[DIL] dilinde, aşağıdaki başlık ve alt başlıklarla özgün bir makale yaz.\nBaşlık: [BASLIK]\nAlt başlıklar: [ALTBASLIKLAR]\nHer alt başlık için [PARAGRAF] paragraf, alt başlık başına yaklaşık [KELIME] kelime yaz.",
     };
 
     internal static string lang(string anahtar) => dil.TryGetValue(anahtar, out string metin) ? metin : anahtar;
@@ -140,6 +146,7 @@ public partial class Form1 : Form
 
     private void Form1_Load(object sender, EventArgs e)
     {
+        ayarlarYukleniyor = true;
         textBox8.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), softName);
         textBox2.Text = DateTime.Now.ToString("yyyy-MM-dd");
         sablonlariYukle();
