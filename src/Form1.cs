@@ -146,7 +146,6 @@ public partial class Form1 : Form
 
     private void Form1_Load(object sender, EventArgs e)
     {
-        ayarlarYukleniyor = true;
         textBox8.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), softName);
         textBox2.Text = DateTime.Now.ToString("yyyy-MM-dd");
         sablonlariYukle();
