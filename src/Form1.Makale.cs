@@ -14,8 +14,6 @@ namespace makaleAiBot;
 // Makale Üret sayfası
 public partial class Form1
 {
-    private PromptData secilenSablon; // geçici
-
     private readonly HashSet<Makale> yazilanlar = new HashSet<Makale>();
     private int yazilanSayisi;
     private bool makaleYaziliyor;
