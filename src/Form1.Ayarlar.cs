@@ -45,7 +45,7 @@ public partial class Form1
         Directory.CreateDirectory(sablonKlasoru);
         if (Directory.GetFiles(sablonKlasoru, "*.json").Length == 0)
         {
-            PromptData varsayilan = new PromptData { PromptAnaMetin = lang("varsayilanSablon"), htmlAktifmi = true, altBaslikAktifmi = true };
+            PromptData varsayilan = new PromptData { PromptAnaMetin = lang("varsayilanPrompt"), htmlAktifmi = true, altBaslikAktifmi = true };
             File.WriteAllText(sablonYolu((string)comboBox6.Items[0]), JsonConvert.SerializeObject(varsayilan, Formatting.Indented));
         }
         comboBox6.Items.Clear();

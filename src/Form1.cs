@@ -87,7 +87,6 @@ public partial class Form1 : Form
         ["testGorselIstemi"] = "Güneşli bir günde yeşil tepeler arasında kırmızı çatılı küçük bir ev",
         ["gorselAyarlariKaydedildi"] = "Görsel ayarları kaydedildi.",
         ["sablonKaydedildi"] = "Şablon kaydedildi.",
-        ["varsayilanSablon"] = "[DIL] dilinde, aşağıdaki başlık ve alt başlıklarla özgün bir makale yaz.\nBaşlık: [BASLIK]\nAlt başlıklar: [ALTBASLIKLAR]\nHer alt başlık için [PARAGRAF] paragraf, alt başlık başına yaklaşık [KELIME] kelime yaz.",
     };
 
     internal static string lang(string anahtar) => dil.TryGetValue(anahtar, out string metin) ? metin : anahtar;
