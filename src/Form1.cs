@@ -97,6 +97,11 @@ public partial class Form1 : Form
         ["basarili"] = "Başarılı: {0}",
         ["hatali"] = "Hatalı: {0}",
         // Ayarlar
+        ["anahtarGirin"] = "Doğrulamak için bir API anahtarı girin.",
+        ["anahtarGecerli"] = "API anahtarı geçerli: {0} model listelendi.",
+        ["testGorselIstemi"] = "Güneşli bir günde yeşil tepeler arasında kırmızı çatılı küçük bir ev",
+        ["gorselAyarlariKaydedildi"] = "Görsel ayarları kaydedildi.",
+        ["sablonKaydedildi"] = "Şablon kaydedildi.",
     };
 
     internal static string lang(string anahtar) => dil.TryGetValue(anahtar, out string metin) ? metin : anahtar;
