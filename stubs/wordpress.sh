@@ -22,7 +22,7 @@ done
 
 if ! mysqladmin ping >/dev/null 2>&1; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld && rm -f "$SOCK"
-  setsid nohup mysqld_safe </dev/null >/tmp/mysqld_safe.log 2>&1 &
+  setsid nohup mysqld_safe </dev/null >/tmp/mysqld_safe.log 2>&1 3>&- &
 fi
 for i in $(seq 60); do [ -S "$SOCK" ] && mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
 mysqladmin ping >/dev/null || { echo "MariaDB did not start"; exit 1; }
@@ -55,7 +55,7 @@ PHP
 answers() { [ "$(curl -s -o /dev/null -m 5 -w '%{http_code}' "$URL/wp-includes/version.php")" != 000 ]; }
 if ! answers; then
   PHP_CLI_SERVER_WORKERS=4 setsid nohup php -S "127.0.0.1:$PORT" -t /usr/share/wordpress "$ROUTER" \
-    </dev/null >"/tmp/wordpress-php-$PORT.log" 2>&1 &
+    </dev/null >"/tmp/wordpress-php-$PORT.log" 2>&1 3>&- &
   echo "php -S on $PORT: process group $! (stop: kill -- -$!), log /tmp/wordpress-php-$PORT.log"
 fi
 for i in $(seq 30); do answers && break; sleep 1; done
