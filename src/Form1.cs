@@ -203,7 +203,6 @@ public partial class Form1 : Form
 
     private void ayarlariYukle()
     {
-        ayarlarYukleniyor = true;
         try
         {
             JObject json = JObject.Parse(File.ReadAllText(AyarlarDosyaYolu));
