@@ -135,6 +135,7 @@ public partial class Form1 : Form
             BorderStyle = BorderStyle.None,
             AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
         };
+        dataGridView.ColumnAdded += (s, e) => e.Column.SortMode = DataGridViewColumnSortMode.NotSortable;
         dataGridView.Columns.Add("Baslik", lang("baslik"));
         for (int i = 1; i <= altBaslikSayisi; i++)
         {

@@ -154,6 +154,8 @@ class Handler(BaseHTTPRequestHandler):
             assert isinstance(body, dict)
         except Exception:
             return self.send(400, err("We could not parse the JSON body of your request."))
+        if not body.get("model"):
+            return self.send(400, err("you must provide a model parameter", param="model"))
         now = int(time.time())
         if path == "/v1/chat/completions":
             msgs = body.get("messages") or []

@@ -54,6 +54,7 @@ public class AyarlarTests
             Application.DoEvents();
             Assert.Equal("", form.textBox1.Text);
             Assert.Equal(10, form.numericUpDown4.Value);
+            Assert.Equal(new[] { "gpt-4o-mini", "Türkçe" }, new[] { form.comboBox1.Text, form.comboBox2.Text });
             Assert.Equal("dall-e-3", (form.comboBoxModels.SelectedItem as Form1.ModelItem)?.Id);
             Assert.Equal("$0.040", form.modelMaaliyet.Text);
             form.Close();

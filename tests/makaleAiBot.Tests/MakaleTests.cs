@@ -52,6 +52,12 @@ public class MakaleTests
         typeof(Control).GetMethod("OnKeyDown", Gizli).Invoke(form.dataGridView, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
         hizali(form, 4);
         Assert.Equal("Kedi\nBalık (#: Akvaryum)\nTavşan\n", form.richTextBox2.Text);
+        form.button3.PerformClick();
+        foreach (int sutun in new[] { 0, 4 })
+            typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", Gizli).Invoke(form.dataGridView, new object[] { new DataGridViewCellMouseEventArgs(sutun, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+        hizali(form, 4);
+        Assert.Equal(new object[] { "Kedi", "Balık", "Tavşan", null }, form.dataGridView.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+        Assert.Equal("Kedi\nBalık (#: Akvaryum)\nTavşan\n", form.richTextBox2.Text);
         form.button23.PerformClick();
         hizali(form, 1);
         Assert.Equal("", form.richTextBox2.Text);
