@@ -134,20 +134,20 @@ namespace makaleAiBot
 
         private async void SaveFinalContentToExcel(string baslik, string icerik)
         {
-            // Removes every '=' except in "width=" and "src=", which are parked as "width:" and
-            // "src:", then restored. For example, <img src="a.png" width="80" alt="b"> becomes
+            // Removes every '=' except in "width=" and "src=", which are parked as "width\0" and
+            // "src\0", then restored. For example, <img src="a.png" width="80" alt="b"> becomes
             // <img src="a.png" width="80" alt"b">.
-            icerik = icerik.Replace("width=", "width:");
-            icerik = icerik.Replace("src=", "src:");
+            icerik = icerik.Replace("width=", "width\0");
+            icerik = icerik.Replace("src=", "src\0");
             icerik = icerik.Replace("=", "");
-            icerik = icerik.Replace("width:", "width=");
-            icerik = icerik.Replace("src:", "src=");
+            icerik = icerik.Replace("width\0", "width=");
+            icerik = icerik.Replace("src\0", "src=");
 
             string klasorYolu = ArticleSaveDir + "\\" + kayitKlasoru;
             string dosyaAdi = baslik + ".html";
-            // The characters / : * ? " < > | are removed from the title, and an existing file with
+            // The characters \ / : * ? " < > | are removed from the title, and an existing file with
             // the same name is overwritten.
-            string dosyaYolu = Path.Combine(klasorYolu, Regex.Replace(dosyaAdi, @"[\/:*?""<>|]", ""));
+            string dosyaYolu = Path.Combine(klasorYolu, Regex.Replace(dosyaAdi, @"[\\/:*?""<>|]", ""));
 
             // The HTML is written before the workbook, so it stays on disk even if the Excel save
             // below fails.
@@ -288,7 +288,7 @@ namespace makaleAiBot
             string text = Clipboard.GetText();
             if (!string.IsNullOrEmpty(text))
             {
-                string[] lines = text.Split('\n');
+                string[] lines = text.Replace("\r\n", "\n").Split('\n');
                 int rowIndex = dt.CurrentCell.RowIndex;
                 int colIndex = dt.CurrentCell.ColumnIndex;
 

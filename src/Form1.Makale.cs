@@ -198,7 +198,7 @@ public partial class Form1
         for (int j = 1; checkBox4.Checked && j <= numericUpDown7.Value; j++)
         {
             using Bitmap gorsel = await gorselUret(j <= altBasliklar.Count ? altBasliklar[j - 1] : baslik);
-            string ad = Regex.Replace(baslik + "-" + j + ".png", @"[\/:*?""<>|]", "");
+            string ad = Regex.Replace(baslik + "-" + j + ".png", @"[\\/:*?""<>|]", "");
             gorsel.Save(Path.Combine(ArticleSaveDir, kayitKlasoru, ad), ImageFormat.Png);
             html = gorselEkle(html, j, $"<img src=\"{ad}\" width=\"{gorsel.Width}\">");
         }

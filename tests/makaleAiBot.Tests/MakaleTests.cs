@@ -47,10 +47,11 @@ public class MakaleTests
         form.button21.PerformClick();
         hizali(form, 2);
         Assert.Equal("Kedi\nKuş", form.richTextBox2.Text);
-        Clipboard.SetText("Balık\tAkvaryum\nTavşan");
+        Clipboard.SetText("Balık\tAkvaryum\r\nTavşan");
         form.dataGridView.CurrentCell = form.dataGridView.Rows[1].Cells[0];
         typeof(Control).GetMethod("OnKeyDown", Gizli).Invoke(form.dataGridView, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
         hizali(form, 4);
+        Assert.Equal("Akvaryum", form.dataGridView.Rows[1].Cells[1].Value);
         Assert.Equal("Kedi\nBalık (#: Akvaryum)\nTavşan\n", form.richTextBox2.Text);
         form.button3.PerformClick();
         foreach (int sutun in new[] { 0, 4 })
@@ -94,7 +95,7 @@ public class MakaleTests
         form.comboBoxSize.SelectedIndex = 0;
         form.model2x.Checked = form.modelTransparent.Checked = form.checkBox1.Checked = form.checkBox4.Checked = true;
         form.numericUpDown7.Value = 2;
-        satirlar(form, new[] { "Kedi: Bakım?", "Beslenme" });
+        satirlar(form, new[] { "Kedi\\: Bakım?", "Beslenme" });
         calistir(form);
         string html = File.ReadAllText(Path.Combine(klasor(form), "Kedi Bakım.html"));
         Assert.Contains("<h2>Beslenme</h2>\n<img src=\"Kedi Bakım-1.png\" width=\"512\">", html);
