@@ -41,7 +41,7 @@ namespace makaleAiBot
         /// call, and rows added later get only the defaults, so it is rerun after each preview
         /// rebuild.
         /// </summary>
-        internal static void bu(DataGridView dataGridView)
+        internal static void koyuTemaUygula(DataGridView dataGridView)
         {
             // Without this, headers draw with the system visual style and the header colours below
             // have no effect.
@@ -376,7 +376,7 @@ namespace makaleAiBot
             richTextBox2.Text = richTextBox2.Text.Replace(" , ", "").Replace(",,", "").Replace(":,", ":").Replace(", )", ")");
             richTextBox2.Text = richTextBox2.Text.Replace(" (#: )", "").Replace("\n\n", "\n");
 
-            bu(dataGridView);
+            koyuTemaUygula(dataGridView);
         }
 
 

@@ -148,7 +148,7 @@ public partial class Form1 : Form
         dataGridView.CellValueChanged += dataGridView_CellValueChanged;
         tableLayoutPanel15.Controls.Add(dataGridView, 1, 1);
         button4_Click(button4, EventArgs.Empty);
-        bu(dataGridView);
+        koyuTemaUygula(dataGridView);
     }
 
     private void listeCiz(object sender, DrawItemEventArgs e)
