@@ -362,8 +362,8 @@ namespace makaleAiBot
                     }
                 }
 
-                DataGridViewCell part2 = dataGridView.Rows[rowIndex].Cells["Baslik"];
-                makaleListesi[rowIndex].Baslik = part2.Value != null ? part2.Value.ToString() : string.Empty;
+                DataGridViewCell baslikHucresi = dataGridView.Rows[rowIndex].Cells["Baslik"];
+                makaleListesi[rowIndex].Baslik = baslikHucresi.Value != null ? baslikHucresi.Value.ToString() : string.Empty;
 
                 string dize = $"{makale.Baslik} (#: {string.Join(", ", altBasliklar)})";
                 dizelerListesi.Add(dize);
