@@ -1,7 +1,3 @@
-#pragma warning restore CS8604
-#pragma warning restore CS8602
-#pragma warning restore CS8600
-
 using makaleAiBot.Properties;
 
 using Newtonsoft.Json;
@@ -125,7 +121,7 @@ namespace makaleAiBot
                 AltBasliklar = new List<string>();
             }
         }
-        private static string softName = Assembly.GetExecutingAssembly().GetName().Name.ToString();
+        private static string softName = Assembly.GetExecutingAssembly().GetName().Name;
         /// <summary>
         /// Settings path sits in the machine-wide application data folder, under a subfolder named
         /// after the assembly.
